@@ -1,11 +1,9 @@
 using System;
 using System.Windows.Forms;
-using GUILibraryInterfaces;
 using GUILibraryInterfaces.DialogBox;
 using GUILibraryInterfaces.Common.PropertyModel;
 using ArchitectureLayer.Architecture;
 using DD.FM.Architecture;
-using DD.HMI.Architecture;
 using System.ComponentModel;
 using GUIDeviceLibrary.SafetyPopup.SafetyMessages;
 

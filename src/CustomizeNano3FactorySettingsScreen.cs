@@ -1,11 +1,9 @@
 using System;
 using System.Windows.Forms;
-using GUILibraryInterfaces;
 using GUILibraryInterfaces.DialogBox;
 using GUILibraryInterfaces.Common.PropertyModel;
 using ArchitectureLayer.Architecture;
 using DD.FM.Architecture;
-using DD.HMI.Architecture;
 using ArchitectureLayer;
 using System.ComponentModel;
 using System.Drawing;
@@ -56,7 +54,7 @@ namespace Nano3FactorySettings
         /// <param name="kernel"><see cref="IKernel"/> of the application.</param>
         /// <param name="userData">Parameters for the dialog box.</param>
         /// <returns>the index of the button selected</returns>
-        public static ModalResult ShowModal(IKernel kernel, object[] userData)
+        public static ModalResult ShowModal(IKernel kernel, params object[] userData)
         {
             // Returned when the function manager is not found or the dialog returns no result.
             ModalResult result = ModalResult.mrNone;

@@ -6,12 +6,10 @@ using System.Threading;
 using ParametersManager.Valorizations.Configurations;
 using ParametersManager.Valorizations.Attributes;
 using ParametersManager.Valorizations.Attributes.Enum;
-using ParametersManager.Valorizations.Enums;
 
 using DD.SysDev.Architecture;
 using DD.SysDev.Device;
 using DD.FM.Architecture;
-using DD.ProtMgr.ProtocolsPath;
 
 using Ps3ParametersManager;
 
@@ -19,8 +17,6 @@ using ParametersManager.Architecture;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Parameters;
 using ParametersManager.Valorizations.Model;
-
-using CommunicationUtilities;
 
 using Nano3FunctionsTools;
 

@@ -1,11 +1,9 @@
 using System;
 using System.Windows.Forms;
-using GUILibraryInterfaces;
 using GUILibraryInterfaces.DialogBox;
 using GUILibraryInterfaces.Common.PropertyModel;
 using ArchitectureLayer.Architecture;
 using DD.FM.Architecture;
-using DD.HMI.Architecture;
 using System.ComponentModel;
 
 namespace Nano3FactorySettings
@@ -34,7 +32,7 @@ namespace Nano3FactorySettings
         /// </summary>
         /// <param name="kernel"><see cref="IKernel"/> of the application.</param>
         /// <param name="userData">Parameters for the dialog box.</param>
-        public static void ShowModal(IKernel kernel, object[] userData)
+        public static void ShowModal(IKernel kernel, params object[] userData)
         {
             // If the function manager is not found, nothing is shown and no error is reported.
             FunctionsManagerBrick buildingBrick = kernel.ElementsProvider.GetElement<FunctionsManagerBrick>(cFunctionManagerBrickPath);

@@ -1,10 +1,6 @@
 using System;
 using DD.ProtMgr.Architecture;
 using DD.SysDev.Architecture;
-using CommunicationUtilities;
-using Nano3Tools.Exception;
-using Nano3Tools;
-using Nano3Tools.Os;
 
 namespace Nano3FactorySettings
 {
@@ -14,6 +10,11 @@ namespace Nano3FactorySettings
         private const byte _NbObjects = 1;
         private const string _WriteCGTYActionId = "WriteCGTY";
         private readonly ushort Value;
+
+        /// <summary>
+        /// What the drive answered to the write sent on construction.
+        /// </summary>
+        public object[] Result { get; private set; }
 
 
         /// <summary>
@@ -32,7 +33,7 @@ namespace Nano3FactorySettings
                 default:
                     throw new ArgumentOutOfRangeException("factoryMode");
             }
-            ExecuteRequest(systemDevice);
+            Result = ExecuteRequest(systemDevice);
         }
 
         public object[] ExecuteRequest(IDeviceBrick systemDevice)

@@ -2,22 +2,15 @@ using System;
 using System.Windows.Forms;
 using ArchitectureLayer.Architecture;
 using ArchitectureLayer.Services;
-using GUIDeviceLibrary.Controls;
 using ParametersManager.Valorizations;
 using ParametersManager.Valorizations.Attributes;
 using Nano3DriveV1DeviceServices.Common;
 using Nano3DriveV1DeviceServices.Upload;
 using System.Collections.Generic;
 using GUILibraryInterfaces.DialogBox;
-using CommunicationUtilities;
 using DD.FM.Architecture;
 using DD.PrM.Architecture;
 using DD.SysDev.Architecture;
-using DD.PM.Architecture;
-using Tools.Lists;
-using Nano3Tools;
-using Nano3Tools.Exception;
-using Tools;
 using Nano3FactorySettings.Properties;
 
 namespace Nano3FactorySettings.online
