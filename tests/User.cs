@@ -10,8 +10,7 @@ namespace Nano3FactorySettings.Tests
     /// <summary>
     /// Answers the screens as a user would: each step waits until the named screen's window is
     /// shown, then acts on it, one step a timer tick. It notes each screen shown, with its first
-    /// label's text. After 20 s it gives up and disposes the windows, so a test fails instead of
-    /// hanging.
+    /// label's text. After 20 s it gives up and disposes the windows, and Dispose fails the test.
     /// </summary>
     public sealed class User : IDisposable
     {
@@ -19,6 +18,7 @@ namespace Nano3FactorySettings.Tests
         private readonly HashSet<Form> seenWindows = new HashSet<Form>();
         private readonly Timer timer = new Timer { Interval = 50 };
         private readonly Stopwatch watch = Stopwatch.StartNew();
+        private bool gaveUp;
 
         public User(params Tuple<string, Action<Form>>[] steps)
         {
@@ -71,6 +71,7 @@ namespace Nano3FactorySettings.Tests
             List<Form> windows = Application.OpenForms.Cast<Form>().Where(w => w.Visible).ToList();
             if (watch.Elapsed > TimeSpan.FromSeconds(20))
             {
+                gaveUp = true;
                 windows.ForEach(w => w.Dispose());
                 return;
             }
@@ -92,6 +93,10 @@ namespace Nano3FactorySettings.Tests
         public void Dispose()
         {
             timer.Dispose();
+            if (gaveUp)
+            {
+                throw new TimeoutException("The windows did not close.");
+            }
         }
     }
 }
