@@ -14,7 +14,7 @@ namespace ArchitectureLayer
 
 namespace ArchitectureLayer.Services
 {
-    public enum ErrorLevel { Warning, Error }
+    public enum ErrorLevel { Error }
 
     public interface IServicesManager
     {
