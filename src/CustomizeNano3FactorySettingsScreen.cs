@@ -164,7 +164,7 @@ namespace Nano3FactorySettings
             this.factorySettingsGroupBox.PerformLayout();
             this.ResumeLayout(false);
             this.PerformLayout();
-            this.CommandBar.DialogBoxStyle = DialogBoxStyle.CloseHelp;
+            this.CommandBar.DialogBoxStyle = DialogBoxStyle.OkCancelHelp;
         }
 
         /// <summary>

@@ -296,26 +296,34 @@ namespace Nano3FactorySettings
 
         /// <summary>
         /// Offline drive counts as success. Online, CGTY is set to OEM and then the RAM
-        /// configuration is backed up, and both must report true in element 0.
+        /// configuration is backed up, and both must report true in element 0. Any exception gives
+        /// false.
         /// </summary>
         private bool ActiveOEMModeOnline()
         {
             bool success = true;
-            if (factorySettingsOnline.IsOnline())
+            try
             {
-                success = false;
-                object[] resultSuccessCGTYOnline = factorySettingsOnline.ExecuteFactorySettingsService(FactorySettingsOnline.FactorySettingsOnlineMode.SetCGTYParameterOEM);
-                // Sent whatever the CGTY result, before that result is checked; its own outcome is
-                // never checked.
-                this.WriteCMIParameter();
-                if (resultSuccessCGTYOnline != null && resultSuccessCGTYOnline.Length > 0 && (bool)resultSuccessCGTYOnline[0] == true)
+                if (factorySettingsOnline.IsOnline())
                 {
-                    resultSuccessCGTYOnline = factorySettingsOnline.ExecuteFactorySettingsService(FactorySettingsOnline.FactorySettingsOnlineMode.BackupRAMConfiguration);
+                    success = false;
+                    object[] resultSuccessCGTYOnline = factorySettingsOnline.ExecuteFactorySettingsService(FactorySettingsOnline.FactorySettingsOnlineMode.SetCGTYParameterOEM);
+                    // Sent whatever the CGTY result, before that result is checked; its own outcome is
+                    // never checked.
+                    this.WriteCMIParameter();
                     if (resultSuccessCGTYOnline != null && resultSuccessCGTYOnline.Length > 0 && (bool)resultSuccessCGTYOnline[0] == true)
                     {
-                        success = true;
+                        resultSuccessCGTYOnline = factorySettingsOnline.ExecuteFactorySettingsService(FactorySettingsOnline.FactorySettingsOnlineMode.BackupRAMConfiguration);
+                        if (resultSuccessCGTYOnline != null && resultSuccessCGTYOnline.Length > 0 && (bool)resultSuccessCGTYOnline[0] == true)
+                        {
+                            success = true;
+                        }
                     }
                 }
+            }
+            catch (Exception)
+            {
+                success = false;
             }
             return success;
         }
@@ -516,7 +524,8 @@ namespace Nano3FactorySettings
 
         /// <summary>
         /// Unlike the OEM path, CGTY and the exclusion group are changed only after consistency is
-        /// disabled. Null group attributes throw, and the catch turns that into false.
+        /// disabled. Null group attributes throw, and the catch turns that into false; consistency
+        /// is enabled again either way.
         /// </summary>
         private bool ActiveZallanexModeOffline()
         {
@@ -529,22 +538,28 @@ namespace Nano3FactorySettings
 
                     if (ps3PMBrick.DisableConsistency())
                     {
-                        factorySettingsModeAttribute.ChangeFromString(this, "CUS");
-
-                        IAttribute FSExclusionGroupFS = (IAttribute)pmBrick.GetElement(FACTORYSETTINGSEXCLUSIONGROUPFS);
-                        IAttribute FSExclusionGroupCUS = (IAttribute)pmBrick.GetElement(FACTORYSETTINGSEXCLUSIONGROUPCUS);
-                        string oldFSValue = FSExclusionGroupCUS.AsString();
-                        FSExclusionGroupFS.ChangeFromString(this, oldFSValue);
-
-                        factoryThread = new Thread(zallanexOfflineActions);
-                        factoryThread.Start();
-                        if (factoryThread != null && factoryThread.IsAlive)
+                        try
                         {
-                            factoryThread.Join();
-                            factoryThread.Abort();
+                            factorySettingsModeAttribute.ChangeFromString(this, "CUS");
+
+                            IAttribute FSExclusionGroupFS = (IAttribute)pmBrick.GetElement(FACTORYSETTINGSEXCLUSIONGROUPFS);
+                            IAttribute FSExclusionGroupCUS = (IAttribute)pmBrick.GetElement(FACTORYSETTINGSEXCLUSIONGROUPCUS);
+                            string oldFSValue = FSExclusionGroupCUS.AsString();
+                            FSExclusionGroupFS.ChangeFromString(this, oldFSValue);
+
+                            factoryThread = new Thread(zallanexOfflineActions);
+                            factoryThread.Start();
+                            if (factoryThread != null && factoryThread.IsAlive)
+                            {
+                                factoryThread.Join();
+                                factoryThread.Abort();
+                            }
+                            success = true;
                         }
-                        success = true;
-                        ps3PMBrick.EnableConsistency();
+                        finally
+                        {
+                            ps3PMBrick.EnableConsistency();
+                        }
                     }
                 }
             }

@@ -1,8 +1,10 @@
 // Stand-in for the host program's device tree and for the drive: the drive keeps the object table
 // that IocWriteObject writes, a log of the commands it ran and the files it received, and answers
-// { true } only while it is connected. The real host and drive are not part of this project.
+// { true } only while it is connected, and throws while the link fails. The real host and drive
+// are not part of this project.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Xml.Linq;
 using ArchitectureLayer;
 using ArchitectureLayer.Architecture;
@@ -19,6 +21,9 @@ namespace DD.ProtMgr.Architecture
         private bool opened;
 
         public bool IsConnected { get; set; }
+
+        /// <summary>Set while the link fails: each exchange with the drive throws.</summary>
+        public bool CommunicationError { get; set; }
 
         /// <summary>Steps (actions and commands) that the drive refuses to carry out.</summary>
         public ISet<string> Refused { get; } = new HashSet<string>();
@@ -65,6 +70,10 @@ namespace DD.ProtMgr.Architecture
 
         private object[] Answer(string step, Action work)
         {
+            if (CommunicationError)
+            {
+                throw new IOException("Communication error");
+            }
             bool done = IsConnected && !Refused.Contains(step);
             if (done)
             {

@@ -22,7 +22,7 @@ namespace GUILibraryInterfaces.Common.PropertyModel
 namespace GUILibraryInterfaces.DialogBox
 {
     [Flags]
-    public enum DialogBoxStyle { None = 0, Yes = 1, No = 2, YesNo = Yes | No, Close = 4, Help = 8, CloseHelp = Close | Help }
+    public enum DialogBoxStyle { None = 0, Yes = 1, No = 2, YesNo = Yes | No, Ok = 4, Help = 8, Cancel = 16, OkCancelHelp = Ok | Cancel | Help }
 
     public enum DialogBoxButton { Cancel = 0, Ok = 1, Help = 2 }
 
@@ -37,7 +37,8 @@ namespace GUILibraryInterfaces.DialogBox
         {
             Tuple.Create(DialogBoxStyle.Yes, DialogBoxButton.Ok),
             Tuple.Create(DialogBoxStyle.No, DialogBoxButton.Cancel),
-            Tuple.Create(DialogBoxStyle.Close, DialogBoxButton.Ok),
+            Tuple.Create(DialogBoxStyle.Ok, DialogBoxButton.Ok),
+            Tuple.Create(DialogBoxStyle.Cancel, DialogBoxButton.Cancel),
             Tuple.Create(DialogBoxStyle.Help, DialogBoxButton.Help),
         };
 

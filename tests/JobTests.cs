@@ -52,7 +52,7 @@ namespace Nano3FactorySettings.Tests
             string preselected = null;
             User user = Run(host,
                 User.Do(Customize, window => preselected = User.All(window).OfType<RadioButton>().Single(r => r.Checked).Text),
-                User.Click(Customize, "Standard factory settings"), User.Click(Customize, "Close"), User.CloseBox(Result));
+                User.Click(Customize, "Standard factory settings"), User.Click(Customize, "Ok"), User.CloseBox(Result));
 
             Assert.Equal("OEM factory settings", preselected);
             Assert.Equal("CUS", host.Value(Host.CGTYPath));
@@ -70,7 +70,7 @@ namespace Nano3FactorySettings.Tests
         public void OEMFactorySettingsOffline()
         {
             Host host = new Host(false, "CUS", null);
-            User user = Run(host, User.Click(Customize, "OEM factory settings"), User.Click(Customize, "Close"),
+            User user = Run(host, User.Click(Customize, "OEM factory settings"), User.Click(Customize, "Ok"),
                 User.Click(OEMConfirmation, "Yes"), User.CloseBox(Result));
 
             Assert.Equal("OEM", host.Value(Host.CGTYPath));
@@ -87,7 +87,7 @@ namespace Nano3FactorySettings.Tests
         public void OEMFactorySettingsOnline()
         {
             Host host = new Host(true, "OEM", null);
-            User user = Run(host, User.Click(Customize, "Close"), User.Click(OEMConfirmation, "Yes"), User.CloseBox(Result));
+            User user = Run(host, User.Click(Customize, "Ok"), User.Click(OEMConfirmation, "Yes"), User.CloseBox(Result));
 
             Assert.Equal(new byte[] { 0x00, 0x0A }, host.DriveLink.Objects[8003]);
             Assert.Equal(new byte[] { 0x00, 0x02 }, host.DriveLink.Objects[8504]);
@@ -99,7 +99,7 @@ namespace Nano3FactorySettings.Tests
         public void StandardFactorySettingsOnline()
         {
             Host host = new Host(true, "CUS", Folder("a.cfg", "b.cfg"));
-            User user = Run(host, User.Click(Customize, "Close"), User.CloseBox(Result));
+            User user = Run(host, User.Click(Customize, "Ok"), User.CloseBox(Result));
 
             Assert.Equal(new uint[] { 8003 }, host.DriveLink.Objects.Keys);
             Assert.Equal(new byte[] { 0x00, 0x00 }, host.DriveLink.Objects[8003]);

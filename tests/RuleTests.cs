@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using ArchitectureLayer.Architecture;
 using Nano3FactorySettings.Example;
 using ParametersManager.Architecture;
@@ -18,7 +19,7 @@ namespace Nano3FactorySettings.Tests
         {
             foreach (var steps in new[]
             {
-                new[] { User.Click(Customize, "OEM factory settings"), User.Click(Customize, "Close"), User.Click(OEMConfirmation, "No") },
+                new[] { User.Click(Customize, "OEM factory settings"), User.Click(Customize, "Ok"), User.Click(OEMConfirmation, "No") },
                 new[] { User.CloseBox(Customize) },
             })
             {
@@ -36,7 +37,7 @@ namespace Nano3FactorySettings.Tests
         public void AParameterModelNotOfThePs3KindGivesTheOfflineError()
         {
             Host host = new Host(false, "CUS", null, new ParametersManagerBrick());
-            User user = Run(host, User.Click(Customize, "Close"), User.CloseBox(Result));
+            User user = Run(host, User.Click(Customize, "Ok"), User.CloseBox(Result));
 
             Assert.Equal("0", host.Value(Host.ExclusionGroupPath));
             Assert.Empty(host.Drive.AppliedFactorySettings);
@@ -48,12 +49,23 @@ namespace Nano3FactorySettings.Tests
         {
             Host host = new Host(true, "CUS", Folder("a.cfg"));
             host.DriveLink.Refused.Add("BackupRAMConfiguration");
-            User user = Run(host, User.Click(Customize, "Close"), User.CloseBox(Result));
+            User user = Run(host, User.Click(Customize, "Ok"), User.CloseBox(Result));
 
             Assert.Equal(new[] { "ExecuteZallanexFactorySettings" }, host.DriveLink.Commands);
             Assert.Empty(host.DriveLink.ReceivedFiles);
             Assert.Equal(Result + ": " + Properties.Resources.ErrorOnlineCustomize, user.Seen.Last());
             Assert.Equal(new[] { true, false }, Attribute<BooleanAttribute>(host, Host.SuspendFlagPath).History);
+        }
+
+        [Fact]
+        public void ACommunicationErrorOnTheOEMStepsGivesTheOnlineErrorAndClosesTheWaitBox()
+        {
+            Host host = new Host(true, "OEM", null);
+            host.DriveLink.CommunicationError = true;
+            User user = Run(host, User.Click(Customize, "Ok"), User.Click(OEMConfirmation, "Yes"), User.CloseBox(Result));
+
+            Assert.Equal(Result + ": " + Properties.Resources.ErrorOnlineCustomize, user.Seen.Last());
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), window => window.Visible);
         }
 
         [Fact]
