@@ -125,10 +125,10 @@ namespace Nano3FactorySettings
             // Blanks the status-bar warning and current-operation labels with a space whether the
             // run finished or was interrupted.
             warningLabelAttribute = (StringAttribute)systemDevice.ExtraDataParametersManager.GetAttribute(WARNINGLABEL_PATH);
-            warningLabelAttribute.ChangeFromString(this, (" "));
+            warningLabelAttribute.ChangeFromString(this, " ");
 
             currentOperationLabelAttribute = (StringAttribute)systemDevice.ExtraDataParametersManager.GetAttribute(CURRENTOPERATION_LABEL);
-            currentOperationLabelAttribute.ChangeFromString(this, (" "));
+            currentOperationLabelAttribute.ChangeFromString(this, " ");
 
             // Clears the FCS suspend flag set during a Zallanex online switch. This relies on Init
             // having run; otherwise the attribute is still null.
@@ -334,11 +334,11 @@ namespace Nano3FactorySettings
         /// </summary>
         protected void WriteCMIParameter()
         {
-            string riScalar = "WriteParameter";
-            byte[] riDataIn = { 0, 2 };
-            ushort me1_ADDRESS_SC_MOTOR_CONTROL = 8504;
+            string actionId = "WriteParameter";
+            byte[] dataIn = { 0, 2 };
+            ushort cmiAddress = 8504;
 
-            this.systemDevice.ProtocolsManager.ExecuteCommunicationService("IocWriteObject", (uint)me1_ADDRESS_SC_MOTOR_CONTROL, (byte)1, riDataIn, (byte)1, (byte)0, riScalar);
+            this.systemDevice.ProtocolsManager.ExecuteCommunicationService("IocWriteObject", cmiAddress, 1, dataIn, 1, 0, actionId);
         }
 
 
@@ -409,13 +409,12 @@ namespace Nano3FactorySettings
                 if (device.SynchronousServiceExists("CustomizeFCSDownload"))
                 {
                     // A null result leaves success true. An empty array counts as failure.
-                    object result = (object[])device.ExecuteSynchronousDeviceService("CustomizeFCSDownload", null);
+                    object[] result = (object[])device.ExecuteSynchronousDeviceService("CustomizeFCSDownload", null);
                     if (result != null)
                     {
-                        object[] o = (object[])result;
-                        if (o != null && o.Length > 0)
+                        if (result.Length > 0)
                         {
-                            success = ((bool)o[0]);
+                            success = (bool)result[0];
                         }
                         else
                         {
