@@ -38,11 +38,11 @@ namespace Nano3FactorySettings
 
         public object[] ExecuteRequest(IDeviceBrick systemDevice)
         {
-            byte[] buffer2 = BitConverter.GetBytes(Value);
+            byte[] buffer = BitConverter.GetBytes(Value);
             // BitConverter follows host byte order, so on a little-endian host 10 becomes { 0x0A,
             // 0x00 }. The reversal sends { 0x00, 0x0A }, high byte first.
-            Array.Reverse(buffer2);
-            return systemDevice.ProtocolsManager.ExecuteCommunicationService(_WriteObjectCommunicationServiceId, 8003u, 1, buffer2, 1, 0, _WriteCGTYActionId);
+            Array.Reverse(buffer);
+            return systemDevice.ProtocolsManager.ExecuteCommunicationService(_WriteObjectCommunicationServiceId, 8003u, _NbObjects, buffer, 1, 0, _WriteCGTYActionId);
         }
     }
 }

@@ -20,12 +20,10 @@ namespace Nano3FactorySettings.src.online
 
         public object[] ExecuteRequest(IDeviceBrick systemDevice)
         {
-            byte[] buffer2;
-            byte[] buffer1 = new byte[2];
+            byte[] buffer = new byte[2];
             // The buffer holds { 0x00, 0x02 }, in the order it is sent.
-            buffer1[1] = 0x02;
-            buffer2 = buffer1;
-            return systemDevice.ProtocolsManager.ExecuteCommunicationService(_WriteObjectCommunicationServiceId, 8504u, 1, buffer2, 1, 0, _WriteCMIActionId);
+            buffer[1] = 0x02;
+            return systemDevice.ProtocolsManager.ExecuteCommunicationService(_WriteObjectCommunicationServiceId, 8504u, _NbObjects, buffer, 1, 0, _WriteCMIActionId);
         }
     }
 }
