@@ -1,7 +1,7 @@
 using DD.ProtMgr.Architecture;
 using DD.SysDev.Architecture;
 
-namespace Nano3FactorySettings.src.online
+namespace Nano3FactorySettings.online
 {
     class WriteCMIParameter : IFactorySettingsRequest
     {
