@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Nano3FactorySettings.Tests
 {
-    /// <summary>One test for each job, through the plug-in as the start example joins it.</summary>
+    /// <summary>One test for each thing the plug-in does, run as the example host puts it together.</summary>
     public class JobTests
     {
         public const string Customize = "CustomizeNano3FactorySettingsScreen";

@@ -11,7 +11,7 @@ using static Nano3FactorySettings.Tests.JobTests;
 
 namespace Nano3FactorySettings.Tests
 {
-    /// <summary>The rules and error paths that the jobs rest on.</summary>
+    /// <summary>The rules and error paths that the plug-in's work rests on.</summary>
     public class RuleTests
     {
         [Fact]
